@@ -103,7 +103,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
 
                 // Passing false lets the request finish normally instead of aborting the thread,
                 // so the redirect raises no ThreadAbortException into the catch below.
-                Response.Redirect("~/NetNetAllied.aspx? MenuId=" + HttpUtility.HtmlEncode("201") + "&SubMenuId=" + HttpUtility.HtmlEncode(""), false);
+                Response.Redirect("~/NetNetAllied.aspx?MenuId=" + HttpUtility.HtmlEncode("201") + "&SubMenuId=" + HttpUtility.HtmlEncode(""), false);
             }
         }
         catch (Exception ex)
