@@ -1,0 +1,2 @@
+-- Sample rows for a local run of the SQL Server stand-in.
+INSERT INTO WAUser (sUserId, sLoginGroupId) VALUES ('U1001', 'ADMIN');
