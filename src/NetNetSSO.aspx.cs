@@ -167,9 +167,8 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 sgroupid = sgroupid.Trim();
             }
 
-            SqlConnection myConnection;
-
-                myConnection = new SqlConnection(GenericConfigManager.WEBADMIN_CONN_STRING);
+            using (SqlConnection myConnection = new SqlConnection(GenericConfigManager.WEBADMIN_CONN_STRING))
+            {
                 myConnection.Open();
 
                 query = "Exec stp_WAInsertDietSession @UserId, @SessionId, @GroupId";
@@ -182,13 +181,12 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
 
-                // If ExecuteNonQuery throws, these lines are skipped and the connection is left
-                // open until collected.
                 if (myConnection.State != ConnectionState.Closed)
                 {
                     myConnection.Close();
                     myConnection.Dispose();
                 }
+            }
         }
         catch (Exception ex)
         {
