@@ -28,7 +28,7 @@ check 'a user whom the database lacks is signed in with an empty group' 'redirec
 
 pkill -f stubs/sqlserver.py
 sign_in 'UserId=U1001&tkn=tkn-1001'
-check 'without the database the page still redirects and logs the error' 'redirected && grep -q WASetSessionID src/App_Data/ErrorLog.txt'
+check 'without the database the page shows Error in Login and logs the error' 'grep -q ">Error in Login</span>" <<< "$response" && grep -q WASetSessionID src/App_Data/ErrorLog.txt'
 
 echo "$pass passed, $fail failed"
 [ $fail = 0 ] || { tail -20 /tmp/netnetsso-run.log; exit 1; }

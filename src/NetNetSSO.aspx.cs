@@ -71,7 +71,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 if (!bRetVal)
                 {
                     // Trim throws if the service returns a null Message; the outer catch then logs
-                    // it and the page shows no error text.
+                    // it and shows "Error in Login".
                     if (sTempMsesage.Trim() != "")
                     {
                         this.lblMesssage.Text = sTempMsesage;
@@ -108,9 +108,9 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
         }
         catch (Exception ex)
         {
-            // Any failure is only logged; the user gets no message and no redirect, and the
-            // session values may already be partly set.
             ErrorLog.WriteLog("NetNetSSO.aspx", "Page_Load", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+            this.lblMesssage.Text = "Error in Login";
+            this.frmApplicationError.Visible = true;
         }
     }
 
@@ -191,6 +191,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
         catch (Exception ex)
         {
             ErrorLog.WriteLog("NetNetSSO.aspx", "WASetSessionID", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+            throw;
         }
     }
 }
