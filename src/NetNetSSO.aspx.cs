@@ -49,7 +49,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 
                 string sUserTickId = string.Empty;
                 string sLoginId = string.Empty;
-                string sTempMsesage = string.Empty;
+                string sTempMessage = string.Empty;
                 string sSessionID = string.Empty;
                 Boolean bRetVal = false;
 
@@ -66,15 +66,15 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 // Both values stay empty when either query parameter is missing, so the service is
                 // still called with empty id and token and decides the outcome.
                 objReturndata = objSSO.CheckTokenStatus(sUserId, sTicket);
-                sTempMsesage = objReturndata.Message;
+                sTempMessage = objReturndata.Message;
                 bRetVal = objReturndata.Returnvalue;
                 if (!bRetVal)
                 {
                     // Trim throws if the service returns a null Message; the outer catch then logs
                     // it and shows "Error in Login".
-                    if (sTempMsesage.Trim() != "")
+                    if (sTempMessage.Trim() != "")
                     {
-                        this.lblMesssage.Text = sTempMsesage;
+                        this.lblMesssage.Text = sTempMessage;
                     }
                     else
                     {
