@@ -47,8 +47,6 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 string sTicket = string.Empty;
                 string sGroupId = string.Empty;
                 
-                string sUserTickId = string.Empty;
-                string sLoginId = string.Empty;
                 string sTempMessage = string.Empty;
                 string sSessionID = string.Empty;
                 Boolean bRetVal = false;
