@@ -152,7 +152,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
             //selecting data from org user login
             DataSet loginData;
 
-            string strLine = suserid.Trim();
+            string sTrimmedUserId = suserid.Trim();
 
             Microsoft.Practices.EnterpriseLibrary.Data.Database db = Microsoft.Practices.EnterpriseLibrary.Data.DatabaseFactory.CreateDatabase(FT.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING, true);
             //Fetch Login details from user table
@@ -172,7 +172,7 @@ public class NetNetSSO : FT.BasePageUI, System.Web.SessionState.IRequiresSession
                 query = "Exec stp_WAInsertDietSession @UserId, @SessionId, @GroupId";
 
                 SqlCommand myCommand = new SqlCommand(query, myConnection);
-                myCommand.Parameters.AddWithValue("@UserId", strLine.Trim());
+                myCommand.Parameters.AddWithValue("@UserId", sTrimmedUserId.Trim());
                 // The session id is never null here, so DBNull is not reached from Page_Load.
                 myCommand.Parameters.AddWithValue("@SessionId", (object)sSessionID ?? DBNull.Value);
                 myCommand.Parameters.AddWithValue("@GroupId", sgroupid.Trim());
